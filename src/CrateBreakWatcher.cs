@@ -1,0 +1,29 @@
+using System;
+
+public class CrateBreakWatcher : BKWatcher.ValueWatcher
+{
+	public CrateBreakWatcher(string[] attributes, System.Action onConditionComplete ) : base(attributes,onConditionComplete)
+	{
+	}
+
+	protected override float WatchingValue {
+		get {
+			return GameManager.TotalBrokenBox;
+		}
+	}
+
+	protected override void SubscribeWatchingValue (System.Action checkAchievement)
+	{
+		GameManager.OnStop += checkAchievement;
+	}
+
+	protected override void UnsubscribeWatchingValue (System.Action checkAchievement)
+	{
+		GameManager.OnStop -= checkAchievement;
+	}
+
+	public override string GetDescription ()
+	{
+		return string.Empty;
+	}
+}

@@ -1,0 +1,8 @@
+/*
+ * Water current whose behaviour is all inherited from WaterForceGo.
+ */
+using UnityEngine;
+
+public class WaterForceStatic : WaterForceGo {
+	
+}
