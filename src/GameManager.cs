@@ -324,6 +324,7 @@ public class GameManager : MonoBehaviour
         points.text = diamonds.ToString();
 
         _dogItems.RestoreItems();
+        _restored = true;
         LoadDog();
         SoundManager.instance.Mute(_musicMuted);
         muteMusic.enabled = _musicMuted;

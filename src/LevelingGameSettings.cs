@@ -32,7 +32,7 @@ public class LevelingGameSettings : GameSetting
 
         for (int i = 0; i < total; i++)
         {
-            if (settings.Exists(s => s.type == ((SettingsRef)i).ToString()) == false)
+            if (settings.Exists(s => s.refName == ((SettingsRef)i).ToString()) == false)
             {
                 AddSetting(GetSettingPrefab((SettingsRef)i));
             }

@@ -139,9 +139,9 @@ public class Spawner : MonoBehaviour
             {
                 _bossDifficulty = Difficulty.Normal;
                 GameManager.SetMinusBtn(true);
-                GameManager.SetPlusBtn(GameManager.UnlockedMode <= 1 ? false : true);
+                GameManager.SetPlusBtn((int)GameManager.UnlockedMode <= 1 ? false : true);
             }
-            else if (_bossDifficulty == Difficulty.Normal && GameManager.UnlockedMode > 1)
+            else if (_bossDifficulty == Difficulty.Normal && (int)GameManager.UnlockedMode > 1)
             {
                 _bossDifficulty = Difficulty.Hard;
                 GameManager.SetMinusBtn(true);
@@ -150,7 +150,7 @@ public class Spawner : MonoBehaviour
         }
         else
         {
-            if (_bossDifficulty == Difficulty.Hard && GameManager.UnlockedMode > 1)
+            if (_bossDifficulty == Difficulty.Hard && (int)GameManager.UnlockedMode > 1)
             {
                 _bossDifficulty = Difficulty.Normal;
                 GameManager.SetMinusBtn(true);
