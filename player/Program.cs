@@ -60,7 +60,10 @@ public class Player
                     scene.randomDog.GetRandomDog();
                 break;
             case "box select": scene.randomDog.SelectDog(); break;
-            case "box play": scene.randomDog.StartGame(); break;
+            case "box play":
+                scene.randomDog.anim.SetTrigger("Close");
+                scene.randomDog.StartGame();
+                break;
             case "box close": scene.randomDog.Close(); break;
             case "chest": scene.tapChest.PopGold(); break;
             case "video": gm.ShowRewardedVideo(); break;
@@ -130,7 +133,7 @@ public class Player
             if (panel.activeInHierarchy)
                 panels.Add(name);
         }
-        Shown(gm.startPanel, "home");
+        Shown(gm.startPanel, "home " + scene.labelPlay.text);
         Shown(gm.scorePanel, "score");
         Shown(gm.endPanel, "game over");
         Shown(gm.sharePanel, "share");

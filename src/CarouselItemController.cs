@@ -32,11 +32,11 @@ public class CarouselItemController : MonoBehaviour, IPointerClickHandler {
     void Start() {
         _animator = GetComponent<Animator> ();
         _lastPosition = transform.position;
+        name = name + " " + itemIndex;
         if (carouselScript.rollAimingDistance == float.NegativeInfinity) {
             carouselScript.rollAimingName = name;
             carouselScript.rollAimingDistance = Mathf.Abs (Vector2.Distance (transform.position, target.position));
         }
-        name = name + " " + itemIndex;
     }
 
     void Update() {

@@ -35,11 +35,11 @@ public class ScrollSnap : MonoBehaviour
 			if (!_snapped)
 			{
 				_startPos = content.anchoredPosition3D;
-				_endPos = _startPos-itemRect.anchoredPosition3D;
+				_endPos = -itemRect.anchoredPosition3D;
 				_curTime = 0.0f;
 				_snapped = true;
 			}
-			if (_curTime < snapTime)
+			if (_curTime < 1f)
 			{
 				_curTime += Time.deltaTime/snapTime;
 				content.anchoredPosition = Vector3.Lerp(_startPos,new Vector3(_endPos.x,_endPos.y,_startPos.z), _curTime);

@@ -31,12 +31,18 @@ namespace TalreNia.MobileSP
             set { _cloudFolder = value; }
         }
 
-        internal static bool IsAuthenticated { get; private set; }
+        // The signed-in manager; null (or destroyed) while nobody is signed in.
+        private static GPlayManager _signedIn;
+
+        internal static bool IsAuthenticated
+        {
+            get { return _signedIn != null; }
+        }
 
         private void Start()
         {
             Directory.CreateDirectory(CloudFolder);
-            IsAuthenticated = true;
+            _signedIn = this;
             Debug.Log("Signed in to " + CloudFolder);
 
             if (OnAuthenticate != null)

@@ -117,6 +117,7 @@ namespace UnityEngine
             Input.EndFrame();
             fixedTime = 0;
             RenderTexture.active = null;
+            Resources.Unload();
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
                 if (a.GetReferencedAssemblies().Any(n => n.Name == "UnityEngine"))
                     foreach (Type t in SafeTypes(a))

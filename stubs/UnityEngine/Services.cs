@@ -190,6 +190,8 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
+        internal static void Unload() => loaded.Clear();
+
         public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type type)
