@@ -852,6 +852,7 @@ public class GameManager : MonoBehaviour
     public static void SetBestScore(int score)
     {
         _instance.bestScore = score;
+        _instance._spp.Save();
         _instance.bestScoreText.text = "BEST " + _instance.bestScore + " m";
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for the maker's TalreNia.MobileSP mobile services package (interstitial ads): a scene
-// object whose interstitial loads at once, and, once shown, closes on the next frame, raising
+// object whose interstitial loads on the next frame (as a network load calls back later, not
+// inside LoadInterstitial), and, once shown, closes on the next frame, raising
 // BKAdsManager.InterstitialClosed then (so a listener added right after ShowInterstitial hears it).
 using System;
 using System.Collections;
@@ -20,6 +21,12 @@ namespace TalreNia.MobileSP
 
         public void LoadInterstitial(Action<bool> onLoaded)
         {
+            StartCoroutine(LoadLater(onLoaded));
+        }
+
+        private IEnumerator LoadLater(Action<bool> onLoaded)
+        {
+            yield return null;
             _loaded = true;
             if (onLoaded != null)
                 onLoaded(_loaded);
