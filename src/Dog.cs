@@ -554,12 +554,11 @@ public class Dog : MonoBehaviour
     }
 
     /// <summary>
-    /// Marks the dog dead so Move and Forward ignore input, and ends the magnet; unlike Die, it
-    /// touches no renderers, physics or GameManager.
+    /// Plays the electrocution and ends the magnet; the Die that ends its clip ends the run. Unlike
+    /// Die, it touches no renderers, physics or GameManager.
     /// </summary>
     public void Electrocuted()
     {
-        isDead = true;
         anim.SetTrigger("Electrocuted");
         aimingEffect.gameObject.SetActive(false);
         aiming = false;

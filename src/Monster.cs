@@ -142,7 +142,7 @@ public class Monster : MonoBehaviour
         anim.SetFloat("Health", currentHealth);
         anim.SetTrigger("Damage");
 
-        if (currentHealth <= 0)
+        if (currentHealth <= 0 && currentHealth + damage > 0)
         {
             Die();
         }
@@ -154,7 +154,7 @@ public class Monster : MonoBehaviour
         anim.SetFloat("Health", currentHealth);
         anim.SetTrigger("Damage");
 
-        if (currentHealth <= 0)
+        if (currentHealth <= 0 && currentHealth + basicDamage > 0)
         {
             Die();
         }

@@ -193,14 +193,14 @@ namespace UnityEngine
         {
             if (methods.TryGetValue((type, name), out MethodInfo found))
                 return found;
-            for (Type t = type; t != null && found == null; t = t.BaseType)
+            for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly && found == null; t = t.BaseType)
                 found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .Where(m => m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition)
                     .OrderByDescending(m => m.GetParameters().Length).FirstOrDefault();
             return methods[(type, name)] = found;
         }
 
-        /// <summary>Calls a method by name, with its one argument when it takes one, as the engine's messages do.</summary>
+        /// <summary>Calls a script's method by name, with its one argument when it takes one, as the engine's messages do.</summary>
         internal static void Call(object target, string name, object argument = null)
         {
             MethodInfo m = Method(target.GetType(), name);

@@ -188,10 +188,11 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
+        /// <summary>The object's own components are searched even when it is inactive, as the game relies on.</summary>
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             foreach (GameObject g in Subtree())
-                if (includeInactive || g.activeInHierarchy)
+                if (includeInactive || g.activeInHierarchy || g == this)
                 {
                     T found = g.GetComponent<T>();
                     if (found != null)
