@@ -201,11 +201,6 @@ namespace UnityEngine
             return default;
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
-            Subtree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
-
-        public bool CompareTag(string tag) => this.tag == tag;
-
         public void SendMessage(string methodName) => SendMessage(methodName, null);
 
         public void SendMessage(string methodName, object value)
@@ -215,8 +210,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindGameObjectWithTag(string tag) => Host.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-
-        public static GameObject Find(string name) => Host.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 
         internal void DestroyNow()
         {
@@ -269,10 +262,6 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-
-        public bool CompareTag(string tag) => gameObject.tag == tag;
-
         public void SendMessage(string methodName) => gameObject.SendMessage(methodName, null);
 
         public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
@@ -312,8 +301,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
 
         internal override void Activate()
         {
@@ -384,8 +371,6 @@ namespace UnityEngine
         public void StopAllCoroutines() => Host.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => Host.Schedule(time, () => { if (this) Host.Call(this, methodName); });
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
@@ -401,7 +386,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
         [NonSerialized] private Transform _parent;
@@ -461,12 +446,6 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) => position += translation;
 
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-
-        public Transform Find(string name) => children.FirstOrDefault(c => c.name == name);
-
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-
         internal virtual void CopyFrom(Transform other)
         {
             localPosition = other.localPosition;
@@ -485,12 +464,5 @@ namespace UnityEngine
             _parent = parent;
             parent?.children.Add(this);
         }
-    }
-
-    /// <summary>The ways a call can be made by name.</summary>
-    public enum SendMessageOptions
-    {
-        RequireReceiver,
-        DontRequireReceiver
     }
 }

@@ -47,7 +47,7 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         public Vector2 offset;
 
         public Rigidbody2D attachedRigidbody
@@ -83,11 +83,9 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider;
-        public Collider2D otherCollider;
 
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     /// <summary>Pushes the bodies inside its trigger along forceAngle (degrees) by forceMagnitude.</summary>
@@ -176,8 +174,8 @@ namespace UnityEngine
             }
             else
             {
-                a.gameObject.SendMessage("OnCollision" + phase + "2D", new Collision2D { collider = b, otherCollider = a });
-                b.gameObject.SendMessage("OnCollision" + phase + "2D", new Collision2D { collider = a, otherCollider = b });
+                a.gameObject.SendMessage("OnCollision" + phase + "2D", new Collision2D { collider = b });
+                b.gameObject.SendMessage("OnCollision" + phase + "2D", new Collision2D { collider = a });
             }
         }
     }
@@ -220,10 +218,6 @@ namespace UnityEngine
             Enter(name);
         }
 
-        public void ResetTrigger(string name) => triggers.Remove(name);
-
-        public void Play(string stateName) => Enter(stateName);
-
         /// <summary>Plays a state from a point of its clip (0 to 1), kept as normalizedTime.</summary>
         public void Play(string stateName, int layer, float normalizedTime)
         {
@@ -234,8 +228,6 @@ namespace UnityEngine
         [NonSerialized] public float normalizedTime;
 
         public void SetBool(string name, bool value) => bools[name] = value;
-
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
 
         public void SetFloat(string name, float value) => floats[name] = value;
 

@@ -17,8 +17,7 @@ namespace UnityEngine
     public enum FilterMode
     {
         Point,
-        Bilinear,
-        Trilinear
+        Bilinear
     }
 
     public class Texture : Object
@@ -133,11 +132,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
-        public Vector2 pivot;
 
+        /// <summary>A sprite showing the texture (the stand-in draws no sprites, so rect and pivot are not kept).</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name ?? "" };
+            new Sprite { texture = texture, name = texture?.name ?? "" };
     }
 
     public class Material : Object
@@ -152,7 +150,7 @@ namespace UnityEngine
         public Material material = new Material();
         public string sortingLayerName = "Default";
         public int sortingOrder;
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
 
         public bool enabled
         {
@@ -198,12 +196,6 @@ namespace UnityEngine
         public int particleCount;
 
         public void Emit(int count) => particleCount += count;
-
-        public void Play()
-        {
-        }
-
-        public void Clear() => particleCount = 0;
     }
 
     public class AudioClip : Object
@@ -217,7 +209,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool mute;
-        public float volume = 1f;
         [NonSerialized] public bool isPlaying;
         [NonSerialized] public readonly List<AudioClip> oneShots = new List<AudioClip>();
 
@@ -244,9 +235,5 @@ namespace UnityEngine.Audio
         }
 
         public bool GetFloat(string name, out float value) => floats.TryGetValue(name, out value);
-    }
-
-    public class AudioMixerGroup : Object
-    {
     }
 }

@@ -145,10 +145,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
 
-        public static void DeleteKey(string key) => Values.Remove(key);
-
-        public static void DeleteAll() => Values.Clear();
-
         public static int GetInt(string key, int defaultValue = 0) =>
             Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? (int)v.GetDouble() : defaultValue;
 
@@ -259,13 +255,6 @@ namespace UnityEngine
     public static class JsonUtility
     {
         public static void FromJsonOverwrite(string json, object target) => Fill(target, JsonNode.Parse(json) as JsonObject);
-
-        public static T FromJson<T>(string json)
-        {
-            object target = Activator.CreateInstance(typeof(T), true);
-            FromJsonOverwrite(json, target);
-            return (T)target;
-        }
 
         private static void Fill(object target, JsonObject json)
         {

@@ -215,7 +215,7 @@ public class ComponentsTests
         particles.Emit(3);
         Host.Frame();
         Assert.Equal("Bubble", sounds.audioGroups[0].clip.name);
-        particles.Clear();
+        particles.particleCount = 0;
         Host.Frame();
         Assert.Equal("Explosion", sounds.audioGroups[0].clip.name);
     }
