@@ -17,7 +17,7 @@ public static class Cryptology
     private const int IvSize = 16;
     private const int KeySize = 32;
     private const int Iterations = 10000;
-    private const string ApplicationPass = "DogInDanger";
+    private const string ApplicationPass = "application";
 
     public static CryptoStream EncryptToFile(string fileName, string pass)
     {

@@ -12,7 +12,7 @@ using UnityEngine;
 
 public class SafePlayerPrefs
 {
-    private const string Secret = "DiD-SafePlayerPrefs";
+    private const string Secret = "SafePlayerPrefs";
 
     private readonly string _name;
     private readonly string[] _keys;
