@@ -38,19 +38,14 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            GameObject clone = Cloner.Clone(source, parent);
-            if (original is GameObject)
-                return clone as T;
-            return clone.GetComponent(original.GetType()) as T;
-        }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, null);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, position);
+
+        private static T Clone<T>(T original, Transform parent, Vector3? position) where T : Object
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            GameObject clone = Cloner.Clone(source, null, position);
+            GameObject clone = Cloner.Clone(source, parent, position);
             if (original is GameObject)
                 return clone as T;
             return clone.GetComponent(original.GetType()) as T;
@@ -114,8 +109,14 @@ namespace UnityEngine
         {
             if (_activeSelf == value || destroyed)
                 return;
+            Reactivate(() => _activeSelf = value);
+        }
+
+        /// <summary>Makes a change, then wakes or puts to sleep each object of the subtree whose activeInHierarchy it turned.</summary>
+        internal void Reactivate(Action change)
+        {
             var before = Subtree().Select(g => (g, g.activeInHierarchy)).ToList();
-            _activeSelf = value;
+            change();
             foreach (var (g, was) in before)
                 if (g.activeInHierarchy != was)
                     g.OnActiveChanged(!was);
@@ -430,18 +431,17 @@ namespace UnityEngine
                 return;
             Vector3 world = position;
             Vector3 worldAngles = eulerAngles;
-            var before = gameObject.Subtree().Select(g => (g, g.activeInHierarchy)).ToList();
-            _parent?.children.Remove(this);
-            _parent = parent;
-            parent?.children.Add(this);
-            if (worldPositionStays)
+            gameObject.Reactivate(() =>
             {
-                position = world;
-                eulerAngles = worldAngles;
-            }
-            foreach (var (g, was) in before)
-                if (g.activeInHierarchy != was)
-                    g.OnActiveChanged(!was);
+                _parent?.children.Remove(this);
+                _parent = parent;
+                parent?.children.Add(this);
+                if (worldPositionStays)
+                {
+                    position = world;
+                    eulerAngles = worldAngles;
+                }
+            });
         }
 
         public void Translate(Vector3 translation) => position += translation;
