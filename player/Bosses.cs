@@ -31,6 +31,7 @@ public partial class Scene
             GameObject go = Make(name, parent, false);
             go.transform.position = new Vector3(x, y);
             go.AddComponent<Enabler>();
+            go.AddComponent<SpriteRenderer>();
             return go.AddComponent<Animator>().On("Hide", 0.2f, "Disable");
         }
 
@@ -39,6 +40,7 @@ public partial class Scene
         {
             GameObject go = Make(name, prefabs.transform);
             Box(go, 0.5f, 0.5f, true);
+            go.AddComponent<SpriteRenderer>();
             var shot = go.AddComponent<T>();
             shot.rigid = Body(go, false, 0f);
             shot.velocity = new Vector2(0, speed);
@@ -55,13 +57,14 @@ public partial class Scene
         crab.pooler = crab.gameObject.AddComponent<ObjectPooler>();
         crab.offset = 0.8f;
         crab.bubblePref = Shot<Bubble>("Bubble", 5f).gameObject;
-        crab.feedback = Feedback("Feedback", crab.transform, 0, 0.5f);
+        crab.feedback = Feedback("BubbleWarning", crab.transform, 0, 0.5f);
         crab.anim.On("Attack", 1f, "Shoot");
 
         var eagle = Boss<Eagle>("Eagle", 7f, 1f, 1f);
+        eagle.gameObject.AddComponent<SpriteRenderer>();
         eagle.corridors = new[] { dog.corridorA, dog.corridorB, dog.corridorC };
         Transform marks = Make("EagleFeedbacks", r).transform;
-        eagle.feedback = lanes.Select((x, i) => Feedback("Feedback" + i, marks, x, 0.5f)).ToArray();
+        eagle.feedback = lanes.Select(x => Feedback("DiveWarning", marks, x, 0.5f)).ToArray();
         // Its entry clip (when enabled), its return and its recovery from a hit end in Appear.
         eagle.anim.On("", 0.5f, "Appear").On("Attack", 0.5f, "LaunchFall").On("Fall", 0f, "Dive")
             .On("Appear", 0.5f, "Appear").On("Return", 0.5f, "Appear").On("Damage", 2f, "Appear");
@@ -82,16 +85,17 @@ public partial class Scene
         lightning.transform.position = new Vector3(lanes[0], 0.7f);
         Box(lightning, 1f, 8.6f, true);
         lightning.AddComponent<Lightning>();
+        lightning.AddComponent<SpriteRenderer>();
         lightning.AddComponent<Enabler>();
         lightning.AddComponent<Animator>().On("", 0.5f, "Disable");
         eel.gameObject.AddComponent<Enabler>().customGameObject = lightning;
-        eel.feedbacks = lanes.Select((x, i) => Feedback("Feedback" + i, eel.transform, x, 0.7f)).ToArray();
+        eel.feedbacks = lanes.Select(x => Feedback("LightningWarning", eel.transform, x, 0.7f)).ToArray();
         eel.anim.On("Lightning", 0f, "Enable");
 
         var octopus = Boss<Octopus>("Octopus", -4.2f, 1.4f, 1.2f);
-        octopus.head = Make<SpriteRenderer>("Head", octopus.transform);
+        octopus.head = Make<SpriteRenderer>("OctopusHead", octopus.transform);
         octopus.head.size = new Vector2(1.4f, 1.2f);
-        octopus.feedback = Make<SpriteRenderer>("Feedback", octopus.transform, false);
+        octopus.feedback = Make<SpriteRenderer>("TentacleWarning", octopus.transform, false);
         octopus.feedback.size = new Vector2(0.8f, 1.6f);
         octopus.pooler = octopus.gameObject.AddComponent<ObjectPooler>();
         GameObject arm = Make("Tentacle", prefabs.transform, tag: "Monster");
@@ -127,9 +131,10 @@ public partial class Scene
         boat.canonA = boat.canons[0].GetComponent<SpriteRenderer>();
         boat.canonB = boat.canons[1].GetComponent<SpriteRenderer>();
         boat.canonC = boat.canons[2].GetComponent<SpriteRenderer>();
-        boat.feedbacks = lanes.Select((x, i) => Feedback("Feedback" + i, boat.transform, x, 0.5f)).ToArray();
+        boat.feedbacks = lanes.Select(x => Feedback("CannonWarning", boat.transform, x, 0.5f)).ToArray();
 
         var shark = Boss<Shark>("Shark", -3.9f, 0.9f, 1f);
+        shark.gameObject.AddComponent<SpriteRenderer>();
         shark.startPosition = Make("SharkStart", r).transform;
         shark.startPosition.position = shark.transform.position;
         shark.endPosition = dog.corridorB;
@@ -143,6 +148,7 @@ public partial class Scene
         // The whale comes up under the dog: its body lies below its pivot, which rises from minHeight.
         var whale = Boss<Whale>("Whale", -1.84f, 0, 0);
         Box(whale.gameObject, 4.5f, 2f, false).offset = new Vector2(0, -2.5f);
+        Make<SpriteRenderer>("WhaleBody", whale.transform).transform.position = new Vector3(0, -1.84f - 2.5f);
 
         return new Monster[] { crab, eagle, eel, octopus, boat, shark, sub, whale };
     }

@@ -30,7 +30,11 @@ public class Player
             Console.WriteLine("> " + line.Trim());
             Console.WriteLine(player.Do(line));
         }
+        player.Quit();
     }
+
+    /// <summary>What the engine does when the application quits: writes PlayerPrefs to disk.</summary>
+    public void Quit() => PlayerPrefs.Save();
 
     /// <summary>Gives one command, lets a frame run (or the seconds of a wait), and tells what the screen shows.</summary>
     public string Do(string line)
@@ -41,7 +45,10 @@ public class Player
         switch (command)
         {
             case "start": gm.StartGame(true); break;
-            case "tap": scene.dog.Forward(); break;
+            case "tap":
+                scene.dog.changeLine = false; // a new touch: only the touch that swiped is not a swim
+                scene.dog.Forward();
+                break;
             case "left": scene.dog.Dash(-1); break;
             case "right": scene.dog.Dash(1); break;
             case "center": scene.dog.Dash(0); break;
@@ -151,7 +158,7 @@ public class Player
         if (scene.giftDisplayer.anim.state == "Show")
             panels.Add("gift " + scene.giftDisplayer.goldCount.text);
         Dog dog = scene.dog;
-        string lane = dog.transform.position.x < -Scene.LaneWidth / 2 ? "A" : dog.transform.position.x > Scene.LaneWidth / 2 ? "C" : "B";
+        string Lane(Vector3 position) => position.x < -Scene.LaneWidth / 2 ? "A" : position.x > Scene.LaneWidth / 2 ? "C" : "B";
         string state = dog.isDead ? "dead" : dog.stunted ? "stunned" : dog.invincible ? "invincible" : dog.hited ? "hit" : dog.aiming ? "magnet" : "swimming";
         Monster boss = scene.spawner.currentMonster;
         string bossText = boss != null && boss.gameObject.activeInHierarchy ? boss.name + " health " + boss.currentHealth : "none";
@@ -159,7 +166,21 @@ public class Player
         scene.sound.mixer.GetFloat("MasterVolume", out float master);
         return string.Format(CultureInfo.InvariantCulture,
             "[{0}] score {1} | {2} | diamonds {3} | dog lane {4} height {5:F1} lives {6} {7} | boss {8} | music {9}{10}",
-            string.Join(", ", panels), gm.scoreText.text, gm.bestScoreText.text, gm.points.text, lane, dog.transform.position.y,
-            dog.LifeCount, state, bossText, music.isPlaying && music.clip != null ? music.clip.name : "none", master < -1 ? " (muted)" : "");
+            string.Join(", ", panels), gm.scoreText.text, gm.bestScoreText.text, gm.points.text, Lane(dog.transform.position), dog.transform.position.y,
+            dog.LifeCount, state, bossText, music.isPlaying && music.clip != null ? music.clip.name : "none", master < -1 ? " (muted)" : "")
+            + "\nin play: " + InPlay(Lane);
+    }
+
+    /// <summary>What the camera shows in the lanes, top first: the world's drawn objects but the dog and the water.</summary>
+    private string InPlay(Func<Vector3, string> lane)
+    {
+        bool World(Transform t) => t == null || !(t is RectTransform) && World(t.parent);
+        var seen = Host.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Renderer>() is Renderer r && r.enabled && r != scene.spawner.waterColor
+                && g.transform.parent != scene.dog.transform && World(g.transform))
+            .Select(g => (name: g.name, at: g.transform.position))
+            .Where(o => Camera.main.WorldToViewportPoint(o.at) is Vector3 v && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1)
+            .OrderByDescending(o => o.at.y)
+            .Select(o => string.Format(CultureInfo.InvariantCulture, "{0} {1} {2:F1}", o.name, lane(o.at), o.at.y)).ToList();
+        return seen.Count > 0 ? string.Join(", ", seen) : "none";
     }
 }

@@ -22,6 +22,7 @@ public class WaterForceGo : MonoBehaviour {
 		// Resetting the offset makes a reused object start its texture scroll from the origin.
 		childRenderer.material.mainTextureOffset = Vector3.zero;
 		gameObject.SetActive (true);
+		areaForce.enabled = true;
 		switch (type) {
 		case WaterForce.Type.Up:
 			areaForce.forceAngle  = 90;

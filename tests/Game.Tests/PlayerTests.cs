@@ -64,17 +64,62 @@ public class PlayerTests
     }
 
     [Fact]
-    public void AWaterCurrentPushesTheDog()
+    public void AWaterCurrentPushesTheDogAgainWhenTakenBackFromThePool()
     {
         Player player = Launch.Game();
         player.Do("start");
         Spawner spawner = player.scene.spawner;
         Vector3 at = player.scene.dog.transform.position;
-        WaterForceStatic current = spawner.pooler.GetObject<WaterForceStatic>(spawner.waterForcesPref, at);
-        current.Init(WaterForce.Type.Up);
-        player.scene.dog.rigid2D.velocity = Vector2.zero;
-        Host.Frame();
-        Assert.True(player.scene.dog.rigid2D.velocity.y > 0);
+        for (int i = 0; i < 2; i++)
+        {
+            WaterForceStatic current = spawner.pooler.GetObject<WaterForceStatic>(spawner.waterForcesPref, at);
+            current.Init(WaterForce.Type.Up);
+            player.scene.dog.rigid2D.velocity = Vector2.zero;
+            Host.Frame();
+            Assert.True(player.scene.dog.rigid2D.velocity.y > 0);
+            current.Hide();
+            Host.Step(0.6f);
+            player.scene.dog.transform.position = at;
+        }
+    }
+
+    [Fact]
+    public void A_tap_after_a_lane_change_swims()
+    {
+        Player player = Launch.Game();
+        player.Do("start");
+        player.Do("left");
+        player.Do("wait 0.6");
+        float y = player.scene.dog.transform.position.y;
+        player.Do("tap");
+        Assert.True(player.scene.dog.transform.position.y > y);
+    }
+
+    [Fact]
+    public void The_top_edge_holds_the_dog_on_the_screen()
+    {
+        Player player = Launch.Game();
+        Dog dog = player.scene.dog;
+        player.Do("start");
+        dog.transform.position = new Vector3(0, 3.5f);
+        dog.Invicible();
+        for (int i = 0; i < 20; i++)
+            player.Do("tap");
+        Assert.True(dog.onTop);
+        player.Do("wait 3");
+        Assert.True(dog.transform.position.y < 4f);
+        Assert.False(dog.onTop);
+    }
+
+    [Fact]
+    public void Prefs_set_just_before_quitting_are_kept()
+    {
+        string folder = Launch.NewFolder();
+        Player player = Launch.Game(folder);
+        player.Do("rate");
+        player.Quit();
+        Launch.Game(folder);
+        Assert.Equal(1, PlayerPrefs.GetInt("RateUs"));
     }
 
     [Fact]
