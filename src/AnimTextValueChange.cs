@@ -1,8 +1,8 @@
 /*
  * Animates the integer shown in a UI Text toward a new value over about half a second. Add and
- * Remove read the number currently displayed, set a target, and reset progress. Update then
- * interpolates toward the target each frame, rounding up. Change writes a value at once, with no
- * animation.
+ * Remove start from the number displayed (from the running animation's target while one runs), set
+ * a target, and reset progress. Update then interpolates toward the target each frame, rounding up.
+ * Change writes a value at once, with no animation.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -47,7 +47,7 @@ public class AnimTextValueChange : MonoBehaviour
 
     public void Add(int val)
     {
-        _valueBeforeChange = valueText.text.ParseSpaceString();
+        _valueBeforeChange = _buffer > 0 ? _targetValue : valueText.text.ParseSpaceString();
         _buffer = val;
         _targetValue = _valueBeforeChange + _buffer;
         _timeToLerp = 0;
@@ -60,7 +60,7 @@ public class AnimTextValueChange : MonoBehaviour
 
     public void Remove(int val)
     {
-        _valueBeforeChange = valueText.text.ParseSpaceString();
+        _valueBeforeChange = _buffer > 0 ? _targetValue : valueText.text.ParseSpaceString();
         _buffer = val;
         // Abs keeps the target non-negative: with 3 shown, Remove(5) animates toward 2.
         _targetValue = Mathf.Abs(_valueBeforeChange - _buffer);

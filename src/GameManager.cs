@@ -439,8 +439,8 @@ public class GameManager : MonoBehaviour
         if (PlayerPrefs.HasKey("UnlockedMode"))
         {
             _unlockedMode = (Difficulty)PlayerPrefs.GetInt("UnlockedMode");
-            plusBtn.interactable = _unlockedMode > 0;
-            minusBtn.interactable = false;
+            plusBtn.interactable = spawner.BossDifficulty < _unlockedMode;
+            minusBtn.interactable = spawner.BossDifficulty > Difficulty.Easy;
         }
         SetOptions(OptionsBtn.Shop, OptionsBtn.Rate, OptionsBtn.Leaderboard, OptionsBtn.Settings);
         blocLimit.SetActive(true);
@@ -652,6 +652,8 @@ public class GameManager : MonoBehaviour
             TextureCombiner.SaveScreenShoot(watermark, iterator.ToString(), string.Empty);
             _savedScreenshot = _lastScreenshot;
         }
+        else
+            iterator--;
 
         string path = Path.Combine(Application.persistentDataPath, "DiD_ScreenShot" + iterator.ToString() + ".png");
         Debug.Log("custom path " + path);
@@ -683,6 +685,8 @@ public class GameManager : MonoBehaviour
             TextureCombiner.SaveScreenShoot(watermark, iterator.ToString(), string.Empty);
             _savedScreenshot = _lastScreenshot;
         }
+        else
+            iterator--;
 
         string path = Path.Combine(Application.persistentDataPath, "DiD_ScreenShot" + iterator.ToString() + ".png");
 

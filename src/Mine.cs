@@ -14,8 +14,8 @@ public class Mine : Obstacle
 	public override void OnCollisionEnter2D (Collision2D other)
 	{
 		if (other.gameObject.tag == "Player") {
-			Dog.instance.Die (false);
 			GameManager.TotalBurstMine = 1;
+			Dog.instance.Die (false);
 			Destroy();
 		} else if (other.gameObject.tag == "Monster") {
 			Destroy();

@@ -54,7 +54,7 @@ public class Monster : MonoBehaviour
         StartCoroutine(AttackLoop());
     }
 
-    private void OnDestroy()
+    protected virtual void OnDestroy()
     {
         GameManager.OnRestart -= Restart;
         GameManager.OnStop -= Stop;

@@ -49,7 +49,7 @@ public class ObjectSerializer
             crypto.BlockSize = 128;
         }
 
-        string pass = GetBytes("Password").Aggregate(string.Empty, (current, b) => current + b.ToString());
+        string pass = GetBytes(GetKey()).Aggregate(string.Empty, (current, b) => current + b.ToString());
         CryptoStream target = Cryptology.EncryptToFile(fileName, pass);
         
         formatter.Serialize(target, data);

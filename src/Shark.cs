@@ -27,7 +27,14 @@ public class Shark : Monster
     protected override void Start()
     {
         canMove = true;
+        dog.OnMove += OnDogMove;
         base.Start();
+    }
+
+    protected override void OnDestroy()
+    {
+        dog.OnMove -= OnDogMove;
+        base.OnDestroy();
     }
 
     private void OnDogMove()

@@ -246,6 +246,18 @@ public class BossTests
     }
 
     [Fact]
+    public void Shark_follows_a_lane_change_after_its_wait()
+    {
+        var player = Launch.Game();
+        var shark = Boss<Shark>(player, 5, 0, 3);
+        shark.interval = 100;
+        Host.Step(1.5f);
+        player.Do("left");
+        Host.Step(shark.waitForSharkMove + shark.moveSpeed + 0.2f);
+        Assert.Equal(A, shark.transform.position.x);
+    }
+
+    [Fact]
     public void SubMarine_marks_the_dogs_spots_then_locks_them_hitting_the_dog_still_on_one()
     {
         var player = Launch.Game();

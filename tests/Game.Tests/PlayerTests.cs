@@ -313,6 +313,15 @@ public class PlayerTests
     }
 
     [Fact]
+    public void Two_video_gifts_in_a_row_show_all_the_diamonds()
+    {
+        Player player = Launch.Game();
+        player.Do("video");
+        player.Do("video");
+        Assert.Contains("diamonds 20", player.Do("wait 1"));
+    }
+
+    [Fact]
     public void MusicMutedAndBackAcrossLaunches()
     {
         string folder = Launch.NewFolder();
@@ -345,6 +354,21 @@ public class PlayerTests
     }
 
     [Fact]
+    public void The_home_screen_steps_down_from_the_mode_last_played()
+    {
+        string folder = Launch.NewFolder();
+        Launch.Game(folder);
+        PlayerPrefs.SetInt("UnlockedMode", 1);
+        PlayerPrefs.Save();
+        Player player = Launch.Game(folder);
+        player.Do("plus");
+        GameOver(player);
+        player.Do("home");
+        player.Do("minus");
+        Assert.Equal(Difficulty.Easy, player.scene.spawner.BossDifficulty);
+    }
+
+    [Fact]
     public void ShareSavesTheWatermarkedShotAndRateOpensTheStore()
     {
         Player player = Launch.Game();
@@ -359,6 +383,21 @@ public class PlayerTests
         player.Do("rate");
         Assert.Equal("market://details?id=" + player.scene.gameManager.shareTool.androidID, Application.openedURLs.Last());
         Assert.Equal(1, PlayerPrefs.GetInt("RateUs"));
+    }
+
+    [Fact]
+    public void Sharing_again_shares_the_file_last_saved()
+    {
+        Player player = Launch.Game();
+        GameOver(player);
+        foreach (string command in new[] { "share", "share", "shareloot", "share" })
+        {
+            AndroidJavaObject.Calls.Clear();
+            player.Do(command);
+            Host.Step(0.1f);
+            string shared = AndroidJavaObject.Calls.Single(c => c.Contains("parse(file:///")).Split("file:///")[1].TrimEnd(')');
+            Assert.True(File.Exists(shared), command + " " + shared);
+        }
     }
 
     [Fact]

@@ -53,7 +53,7 @@ public class ServiceTests
     {
         string folder = Launch.NewFolder();
         var player = Launch.Game(folder);
-        string[] classes = { "BeatBossWatcher", "CrateBreakWatcher", "CratesBreakerWatcher", "FinishModeWatcher", "GoldWatcher",
+        string[] classes = { "BeatBossWatcher", "CrateBreakWatcher", "CrateBreakWatcher", "FinishModeWatcher", "GoldWatcher",
             "HidenSkinWatcher", "MineBusrtWatcher", "NoCreateBreakWatcher", "SkinWatcher", "TapWatcher", "TryHardWatcher" };
         Assert.Equal(classes, Watchers(player).Values.Select(w => w.GetType().Name).OrderBy(n => n, StringComparer.Ordinal));
         Assert.False(GameManager.DogItems.GetFromId(3).Buyed);
@@ -78,6 +78,32 @@ public class ServiceTests
         Assert.DoesNotContain("achievement_tapper", Watchers(player).Keys);
         Assert.Contains("achievement_boss_beater", Watchers(player).Keys);
         Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void Mine_Burster_counts_the_mine_that_ends_the_run()
+    {
+        var player = Launch.Game();
+        player.Do("start");
+        Dog dog = player.scene.dog;
+        dog.rigid2D.isKinematic = true;
+        GameManager.TotalBurstMine = 2;
+        Spawner spawner = player.scene.spawner;
+        Vector3 at = dog.transform.position;
+        spawner.pooler.GetObject<Mine>(spawner.obstacles[1], at).Init(at, at + Vector3.down * 0.01f, 100);
+        player.Do("wait 0.5");
+        Assert.True(dog.isDead);
+        Assert.True(Achievement.Load("achievement_mine_burster").IsUnlocked);
+    }
+
+    [Fact]
+    public void Crates_Breaker_is_won_at_the_hundredth_crate()
+    {
+        var player = Launch.Game();
+        for (int i = 0; i < 100; i++)
+            GameManager.TotalBrokenBox = 1;
+        GameOver(player);
+        Assert.True(Achievement.Load("achievement_crates_breaker").IsUnlocked);
     }
 
     [Fact]

@@ -116,6 +116,16 @@ public class ToolsTests : IDisposable
     }
 
     [Fact]
+    public void ObjectSerializer_reads_back_a_scriptable_saved_to_an_encrypted_file()
+    {
+        string file = Path.Combine(Start(), "dogs.asset");
+        var asset = ScriptableObject.CreateInstance<DogItems>();
+        asset.list.Add(new DogItem { id = 3, name = "Rex" });
+        ObjectSerializer.SerializeItem(file, new BinaryFormatter(), asset);
+        Assert.Equal(3, ((DogItems)ObjectSerializer.DeserializeItem(file, new BinaryFormatter()).scriptable).list.Single().id);
+    }
+
+    [Fact]
     public void ObjectSerializer_gives_null_and_logs_an_error_for_a_file_it_did_not_write()
     {
         string file = Path.Combine(Start(), "notes.txt");
