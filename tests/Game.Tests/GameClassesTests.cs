@@ -7,7 +7,7 @@ using Xunit;
 public class GameClassesTests
 {
     [Fact]
-    public void DogItemsAreSavedRestoredAtStartAndMergedFromTheCloud()
+    public void DogItems_are_saved_restored_at_start_and_merged_from_the_cloud()
     {
         string folder = Launch.NewFolder();
         Launch.Game(folder);
@@ -29,7 +29,7 @@ public class GameClassesTests
     }
 
     [Fact]
-    public void PatternsAreChosenByDifficultyBossAndBonus()
+    public void Patterns_are_chosen_by_difficulty_boss_and_bonus()
     {
         Player player = Launch.Game();
         SpawnerPatterns patterns = player.scene.spawner.patterns;
@@ -52,7 +52,7 @@ public class GameClassesTests
     [InlineData("GreaterOrEqual", false, true, true)]
     [InlineData("Less", true, false, false)]
     [InlineData("LessOrEqual", true, true, false)]
-    public void EachComparisonKeyThroughAWatcherBuiltByName(string key, bool below, bool equal, bool above)
+    public void Each_comparison_key_through_a_watcher_built_by_name(string key, bool below, bool equal, bool above)
     {
         Launch.Game();
         bool[] fired = new[] { 4, 1, 1 }.Select(add =>
@@ -68,7 +68,7 @@ public class GameClassesTests
     }
 
     [Fact]
-    public void UpdateSettingsAddsOnlyWhatIsMissing()
+    public void UpdateSettings_adds_only_what_is_missing()
     {
         foreach (GameSetting settings in new GameSetting[] { new LevelingGameSettings(), new MatchmakingGameSettings(), new PlayerILvlSettings() })
         {

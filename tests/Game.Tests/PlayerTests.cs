@@ -21,7 +21,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void LaunchShowsTheLastRunAndResetsEditedPrefs()
+    public void Launch_shows_the_last_run_and_resets_edited_prefs()
     {
         string folder = Launch.NewFolder();
         Player player = Launch.Game(folder);
@@ -45,7 +45,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void ARunSpawnsRowsSwimsChangesLaneAndSinks()
+    public void A_run_spawns_rows_swims_changes_lane_and_sinks()
     {
         Player player = Launch.Game();
         Dog dog = player.scene.dog;
@@ -64,7 +64,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void AWaterCurrentPushesTheDogAgainWhenTakenBackFromThePool()
+    public void A_water_current_pushes_the_dog_again_when_taken_back_from_the_pool()
     {
         Player player = Launch.Game();
         player.Do("start");
@@ -123,7 +123,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void HitsAndPickUps()
+    public void Hits_and_pick_ups()
     {
         Player player = Launch.Game();
         Dog dog = player.scene.dog;
@@ -165,7 +165,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void TheExtraLifeComesBackAfterItsCountdown()
+    public void The_extra_life_comes_back_after_its_countdown()
     {
         Player player = Launch.Game();
         player.scene.dog.debug = true;
@@ -177,7 +177,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void GameOverKeepsTheBestAndShowsThePopUpsInTurn()
+    public void Game_over_keeps_the_best_and_shows_the_pop_ups_in_turn()
     {
         Player player = Launch.Game();
         GameManager gm = player.scene.gameManager;
@@ -205,7 +205,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void ContinueWithDiamondsOrAVideo()
+    public void Continue_with_diamonds_or_a_video()
     {
         Player player = Launch.Game();
         GameManager gm = player.scene.gameManager;
@@ -229,7 +229,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void TheChestScreenPaysChestsAndTaps()
+    public void The_chest_screen_pays_chests_and_taps()
     {
         Player player = Launch.Game();
         GameManager.AddChest();
@@ -247,7 +247,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void PauseAndPlayAfterTheCountdown()
+    public void Pause_and_play_after_the_countdown()
     {
         Player player = Launch.Game();
         player.scene.dog.debug = true;
@@ -265,7 +265,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void TheGalleryShowsUsableDogsSelectsOwnedOnesAndRefusesPurchases()
+    public void The_gallery_shows_usable_dogs_selects_owned_ones_and_refuses_purchases()
     {
         Player player = Launch.Game();
         DogItems dogs = GameManager.DogItems;
@@ -286,7 +286,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void TheRandomBoxDrawsADogToPlayWith()
+    public void The_random_box_draws_a_dog_to_play_with()
     {
         Player player = Launch.Game();
         GameManager gm = player.scene.gameManager;
@@ -303,7 +303,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void AVideoGiftAddsDiamonds()
+    public void A_video_gift_adds_diamonds()
     {
         Player player = Launch.Game();
         Assert.Contains("gift x10", player.Do("video"));
@@ -322,7 +322,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void MusicMutedAndBackAcrossLaunches()
+    public void Music_muted_and_back_across_launches()
     {
         string folder = Launch.NewFolder();
         Player player = Launch.Game(folder);
@@ -333,7 +333,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void DifficultyGoesUpAndDownOnlyWhereUnlocked()
+    public void Difficulty_goes_up_and_down_only_where_unlocked()
     {
         string folder = Launch.NewFolder();
         Player player = Launch.Game(folder);
@@ -369,7 +369,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void ShareSavesTheWatermarkedShotAndRateOpensTheStore()
+    public void Share_saves_the_watermarked_shot_and_rate_opens_the_store()
     {
         Player player = Launch.Game();
         GameOver(player);
@@ -401,7 +401,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void LabelsFollowTheLanguage()
+    public void Labels_follow_the_language()
     {
         Player player = Launch.Game();
         Assert.Contains("home PLAY", player.Screen());
