@@ -147,8 +147,9 @@ public partial class Scene
 
         // The whale comes up under the dog: its body lies below its pivot, which rises from minHeight.
         var whale = Boss<Whale>("Whale", -1.84f, 0, 0);
-        Box(whale.gameObject, 4.5f, 2f, false).offset = new Vector2(0, -2.5f);
-        Make<SpriteRenderer>("WhaleBody", whale.transform).transform.position = new Vector3(0, -1.84f - 2.5f);
+        BoxCollider2D whaleBody = Box(whale.gameObject, 4.5f, 2f, false);
+        whaleBody.offset = new Vector2(0, -2.5f);
+        Make<SpriteRenderer>("WhaleBody", whale.transform).transform.localPosition = whaleBody.offset;
 
         return new Monster[] { crab, eagle, eel, octopus, boat, shark, sub, whale };
     }

@@ -158,7 +158,6 @@ public class Player
         if (scene.giftDisplayer.anim.state == "Show")
             panels.Add("gift " + scene.giftDisplayer.goldCount.text);
         Dog dog = scene.dog;
-        string Lane(Vector3 position) => position.x < -Scene.LaneWidth / 2 ? "A" : position.x > Scene.LaneWidth / 2 ? "C" : "B";
         string state = dog.isDead ? "dead" : dog.stunted ? "stunned" : dog.invincible ? "invincible" : dog.hited ? "hit" : dog.aiming ? "magnet" : "swimming";
         Monster boss = scene.spawner.currentMonster;
         string bossText = boss != null && boss.gameObject.activeInHierarchy ? boss.name + " health " + boss.currentHealth : "none";
@@ -168,19 +167,22 @@ public class Player
             "[{0}] score {1} | {2} | diamonds {3} | dog lane {4} height {5:F1} lives {6} {7} | boss {8} | music {9}{10}",
             string.Join(", ", panels), gm.scoreText.text, gm.bestScoreText.text, gm.points.text, Lane(dog.transform.position), dog.transform.position.y,
             dog.LifeCount, state, bossText, music.isPlaying && music.clip != null ? music.clip.name : "none", master < -1 ? " (muted)" : "")
-            + "\nin play: " + InPlay(Lane);
+            + "\nin play: " + InPlay();
     }
 
+    private static string Lane(Vector3 position) => position.x < -Scene.LaneWidth / 2 ? "A" : position.x > Scene.LaneWidth / 2 ? "C" : "B";
+
     /// <summary>What the camera shows in the lanes, top first: the world's drawn objects but the dog and the water.</summary>
-    private string InPlay(Func<Vector3, string> lane)
+    private string InPlay()
     {
+        Camera camera = Camera.main;
         bool World(Transform t) => t == null || !(t is RectTransform) && World(t.parent);
         var seen = Host.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Renderer>() is Renderer r && r.enabled && r != scene.spawner.waterColor
                 && g.transform.parent != scene.dog.transform && World(g.transform))
             .Select(g => (name: g.name, at: g.transform.position))
-            .Where(o => Camera.main.WorldToViewportPoint(o.at) is Vector3 v && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1)
+            .Where(o => camera.WorldToViewportPoint(o.at) is Vector3 v && v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1)
             .OrderByDescending(o => o.at.y)
-            .Select(o => string.Format(CultureInfo.InvariantCulture, "{0} {1} {2:F1}", o.name, lane(o.at), o.at.y)).ToList();
+            .Select(o => string.Format(CultureInfo.InvariantCulture, "{0} {1} {2:F1}", o.name, Lane(o.at), o.at.y)).ToList();
         return seen.Count > 0 ? string.Join(", ", seen) : "none";
     }
 }

@@ -13,7 +13,7 @@ public class PlayerTests
         return player.Do("wait 4");
     }
 
-    private static void Spawn<T>(Player player, int obstacle, Vector3 at) where T : Obstacle
+    internal static void Spawn<T>(Player player, int obstacle, Vector3 at) where T : Obstacle
     {
         Spawner spawner = player.scene.spawner;
         spawner.pooler.GetObject<T>(spawner.obstacles[obstacle], at).Init(at, at + Vector3.down * 0.01f, 100);

@@ -88,9 +88,7 @@ public class ServiceTests
         Dog dog = player.scene.dog;
         dog.rigid2D.isKinematic = true;
         GameManager.TotalBurstMine = 2;
-        Spawner spawner = player.scene.spawner;
-        Vector3 at = dog.transform.position;
-        spawner.pooler.GetObject<Mine>(spawner.obstacles[1], at).Init(at, at + Vector3.down * 0.01f, 100);
+        PlayerTests.Spawn<Mine>(player, 1, dog.transform.position);
         player.Do("wait 0.5");
         Assert.True(dog.isDead);
         Assert.True(Achievement.Load("achievement_mine_burster").IsUnlocked);
