@@ -67,7 +67,7 @@ public partial class Scene
         eagle.feedback = lanes.Select(x => Feedback("DiveWarning", marks, x, 0.5f)).ToArray();
         // Its entry clip (when enabled), its return and its recovery from a hit end in Appear.
         eagle.anim.On("", 0.5f, "Appear").On("Attack", 0.5f, "LaunchFall").On("Fall", 0f, "Dive")
-            .On("Appear", 0.5f, "Appear").On("Return", 0.5f, "Appear").On("Damage", 2f, "Appear");
+            .On("Appear", 0.5f, "Appear").On("Return", 0.5f, "Appear").On("Damage", 2f, "Appear").On("Damage", 0f, "EndDive");
         var dive = eagle.gameObject.AddComponent<ClipMove>();
         dive.depth = 10.5f;
         dive.seconds = 0.8f;
@@ -185,6 +185,9 @@ public class ClipMove : MonoBehaviour
         if (k >= 1)
             _time = -1f;
     }
+
+    // A state that replaces the dive's clip, such as a hit, ends the move where the dive began.
+    private void EndDive() => OnDisable();
 
     private void OnDisable()
     {

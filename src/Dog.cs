@@ -234,8 +234,8 @@ public class Dog : MonoBehaviour
 
         }
 
-        //Invincible
-        if (invincible)
+        //Invincible (held for the whole end sequence, whose EndGame sets it)
+        if (invincible && !end)
         {
             invincibleElapsedTime -= Time.deltaTime;
             if (invincibleElapsedTime <= 0)

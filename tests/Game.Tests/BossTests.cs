@@ -130,8 +130,11 @@ public class BossTests
         Host.Step(1.6f);
         lane = System.Array.FindIndex(eagle.feedback, f => f.gameObject.activeSelf);
         Obstacle mine = Drop<Mine>(player, eagle.corridors[lane].position.x, 2, 0);
-        Host.Step(2);
+        float lowest = eagle.transform.position.y;
+        for (int i = 0; i < 100; i++, Host.Step(0.02f))
+            lowest = Mathf.Min(lowest, eagle.transform.position.y);
         Assert.False(mine.gameObject.activeSelf);
+        Assert.True(lowest > 2, $"the hit eagle went on down to {lowest}");
         Assert.Equal(75, eagle.currentHealth);
         Assert.Equal(0, eagle.transform.position.x);
         Host.Step(2);
@@ -347,6 +350,20 @@ public class BossTests
         Assert.True(player.scene.gameManager.plusBtn.interactable);
         player.Do("plus");
         Assert.Equal(Difficulty.Normal, player.scene.spawner.BossDifficulty);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void A_mine_met_on_the_walk_to_the_ladder_leaves_the_dog_alive_and_the_outro_shows()
+    {
+        var player = Launch.Game();
+        Dog dog = player.scene.dog;
+        Boss<Whale>(player, 7, 0, 3).SetDamage(50);
+        Host.Step(1);
+        Obstacle mine = Drop<Mine>(player, dog.transform.position.x, dog.transform.position.y, 0);
+        Host.Step(1.1f);
+        Assert.False(mine.gameObject.activeSelf);
+        Assert.Contains("outro", player.Screen());
         Assert.Empty(Host.Exceptions);
     }
 
