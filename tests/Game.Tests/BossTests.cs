@@ -131,8 +131,11 @@ public class BossTests
         lane = System.Array.FindIndex(eagle.feedback, f => f.gameObject.activeSelf);
         Obstacle mine = Drop<Mine>(player, eagle.corridors[lane].position.x, 2, 0);
         float lowest = eagle.transform.position.y;
-        for (int i = 0; i < 100; i++, Host.Step(0.02f))
+        for (int frame = 0; frame < 120; frame++)
+        {
+            Host.Frame();
             lowest = Mathf.Min(lowest, eagle.transform.position.y);
+        }
         Assert.False(mine.gameObject.activeSelf);
         Assert.True(lowest > 2, $"the hit eagle went on down to {lowest}");
         Assert.Equal(75, eagle.currentHealth);
