@@ -45,10 +45,7 @@ public class Player
         switch (command)
         {
             case "start": gm.StartGame(true); break;
-            case "tap":
-                scene.dog.changeLine = false; // a new touch: only the touch that swiped is not a swim
-                scene.dog.Forward();
-                break;
+            case "tap": scene.dog.Forward(); break;
             case "left": scene.dog.Dash(-1); break;
             case "right": scene.dog.Dash(1); break;
             case "center": scene.dog.Dash(0); break;

@@ -161,7 +161,7 @@ public class Dog : MonoBehaviour
     
        
         // No jump while inside the Top limit trigger, while stunned, or while changeLine is true;
-        // within this class only Dash sets and clears changeLine.
+        // Dash sets and clears changeLine, and the end of the slide clears it.
         if (!isDead && !stunted && !onTop && !changeLine && !end)
         { 
             audio.PlayOneShot(SoundManager.instance.GetFX(SoundManager.FXSound.Jump));
@@ -282,15 +282,15 @@ public class Dog : MonoBehaviour
 
             //Stop current move if destination is reached
             if (_curTime >= 1.0f)
-                isMoving = false;
+                isMoving = changeLine = false;
 
 
  
 
 
         }
-        // The end sequence reuses _curTime, reset by EndGame, and moves from currentPostion (the
-        // start of the last lane change) to the ladder over two seconds, then calls
+        // The end sequence reuses _curTime, reset by EndGame, and moves from currentPostion (where
+        // EndGame found the dog) to the ladder over two seconds, then calls
         // GameManager.EndGame once.
         if (!isDead && end)
         {
@@ -314,7 +314,7 @@ public class Dog : MonoBehaviour
     public void EndGame()
     {
         _curTime = 0;
-       
+        currentPostion = transform.position;
         end = true;
         invincible = true;
         rigid2D.isKinematic = true;

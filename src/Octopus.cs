@@ -98,7 +98,7 @@ public class Octopus : Monster
     {
         if(other.gameObject.tag == "Mine")
         {
-            for(int i = 0; i < tentacles.Count; i++)
+            for(int i = tentacles.Count - 1; i >= 0; i--)
             {
                 tentacles[i].Hide();
             }

@@ -69,7 +69,7 @@ public class Shark : Monster
             if (transform.position.x != this.endPosition.position.x && !canMove)
             {
                 sharkPosition = transform.position;
-                dogPosition = dog.transform.position;
+                dogPosition = this.endPosition.position;
                 _timeStartedLerping = Time.time;
                 canMove = true;
             }

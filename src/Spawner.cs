@@ -602,7 +602,7 @@ public class Spawner : MonoBehaviour
 
     public void ChooseBossPattern()
     {
-        SpawnerPattern p = patterns.list[bossPatterns.list[_indexBossPattern].patternOrder[_currentPatternOrder]];
+        SpawnerPattern p = bossPatterns.list[_indexBossPattern].patternOrder.Count > 0 ? patterns.list[bossPatterns.list[_indexBossPattern].patternOrder[_currentPatternOrder]] : null;
 
         if (p != null)
         {

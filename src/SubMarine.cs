@@ -26,6 +26,7 @@ public class SubMarine : Monster
 
     private IEnumerator LaunchTarget()
     {
+        targets.Clear();
         for(int i = 0; i < targetCount; i++)
         {
             if (dog.isDead)

@@ -56,7 +56,7 @@ public class Tentacle : MonoBehaviour
                 octopus.SetDamage();
             }
 
-            for(int i = 0; i < octopus.tentacles.Count; i++)
+            for(int i = octopus.tentacles.Count - 1; i >= 0; i--)
             {
                 octopus.tentacles[i].Hide();
             }

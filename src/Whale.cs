@@ -20,7 +20,7 @@ public class Whale : Monster
     {
         forwarding = false;
         backwarding = false;
-        transform.position = new Vector3(transform.position.x, minHeight);
+        transform.position = new Vector3(transform.position.x, pattern.minHeight);
 
         timeToForward = pattern.timeToForward;
         timeToBackward = pattern.timeToBackward;

@@ -86,6 +86,11 @@ public class BossTests
         }
         Assert.Equal(new[] { 6, 7 }, order.Distinct().OrderBy(p => p));
         Assert.Contains(order.Zip(order.Skip(1)), pair => pair.First == pair.Second);
+
+        // With no pattern order, a pattern of the entry's type stands in.
+        spawner.bossPatterns.list.ForEach(b => b.patternOrder.Clear());
+        spawner.ChooseBossPattern();
+        Assert.Equal(Difficulty.Hard, spawner.patterns.list[Pattern(spawner)].difficulty);
         Assert.Empty(Host.Exceptions);
     }
 
@@ -205,6 +210,23 @@ public class BossTests
     }
 
     [Fact]
+    public void A_mine_on_one_of_two_tentacles_hides_both()
+    {
+        var player = Launch.Game();
+        var octopus = Boss<Octopus>(player, 3, A, -1.5f, god: true);
+        octopus.tentaclesPref.GetComponent<Tentacle>().ttl = 20;
+        Host.Step(6);
+        Hold(player, C, -1.5f, god: true);
+        Host.Step(4);
+        Assert.Equal(2, octopus.tentacles.Count);
+
+        Drop<Mine>(player, C, -1.5f, 0);
+        Host.Step(0.5f);
+        Assert.Empty(octopus.tentacles);
+        Assert.All(octopus.pooler.objects, t => Assert.False(t.activeSelf));
+    }
+
+    [Fact]
     public void PirateBoat_fires_a_warned_cannon_whose_ball_clears_a_mine_or_barrel_and_hurts_the_dog()
     {
         var player = Launch.Game();
@@ -302,6 +324,11 @@ public class BossTests
         Assert.False(whale.isPlaying);
         Host.Step(2);
         Assert.Equal(-1.84f, whale.transform.position.y, 2);
+
+        BossPattern deeper = player.scene.spawner.bossPatterns.list[7];
+        deeper.minHeight = -2.5f;
+        whale.Init(deeper);
+        Assert.Equal(-2.5f, whale.transform.position.y, 2);
         Assert.Empty(Host.Exceptions);
     }
 
