@@ -528,7 +528,7 @@ public class GameManager : MonoBehaviour
             _continueScore = 0;
         }
 
-        continueText.text = "  00:0" + _startTime;
+        continueText.text = "  00:" + _startTime.ToString("00");
         SoundManager.instance.Play(SoundManager.MusicSound.InGame, SoundManager.AudioGroup.Music, true, false);
 
         if (OnRestart != null)
@@ -704,6 +704,7 @@ public class GameManager : MonoBehaviour
         nTex.ReadPixels(new Rect(0, 0, (float)newWidth, (float)newHeight), 0, 0);
         nTex.Apply();
         RenderTexture.active = null;
+        RenderTexture.ReleaseTemporary(rt);
         return nTex;
     }
 
@@ -840,7 +841,7 @@ public class GameManager : MonoBehaviour
             bestScore = score;
             PlayerPrefs.SetInt("BestScore", bestScore);
             _spp.Save();
-            bestScoreText.text = "BEST " + bestScore;
+            bestScoreText.text = "BEST " + bestScore + " m";
             _newBest = true;
             SaveManager.OnRestored += RestoreCallback;
             GPlayManager.RestoreOrCreate();

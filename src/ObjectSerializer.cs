@@ -50,7 +50,7 @@ public class ObjectSerializer
         }
 
         string pass = GetBytes(GetKey()).Aggregate(string.Empty, (current, b) => current + b.ToString());
-        CryptoStream target = Cryptology.EncryptToFile(fileName, pass);
+        using CryptoStream target = Cryptology.EncryptToFile(fileName, pass);
         
         formatter.Serialize(target, data);
         target.Close();
@@ -88,7 +88,7 @@ public class ObjectSerializer
         }
 
         string pass = GetBytes(GetKey()).Aggregate(string.Empty, (current, b) => current + b.ToString());
-        CryptoStream target = Cryptology.EncryptToFile(fileName, pass);
+        using CryptoStream target = Cryptology.EncryptToFile(fileName, pass);
 
         formatter.Serialize(target, list);
         target.Close();
@@ -219,7 +219,7 @@ public class ObjectSerializer
         IFormatter formatter = new BinaryFormatter();
         try
         {
-            FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
+            using FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
             byte[] cypher = (byte[])formatter.Deserialize(stream);
             stream.Close();
 

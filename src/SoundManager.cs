@@ -289,7 +289,7 @@ public class SoundManager : MonoBehaviour
     {
         audioGroups[0].Stop();
         if (nextPlayingMusic != null)
-            Play(nextPlayingMusic.track, AudioGroup.Music, true, true);
+            Play(nextPlayingMusic.track, AudioGroup.Music, audioGroups[0].loop, true);
     }
 
     public static void PlayUI(UISounds track, bool loop = false, bool stopAndPlay = false)

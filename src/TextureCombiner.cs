@@ -48,7 +48,7 @@ public class TextureCombiner : MonoBehaviour
 		if (string.IsNullOrEmpty (customPath)) {
 			customPath = Path.Combine (Application.persistentDataPath, "DiD_ScreenShot"+name+".png");				
 		}
-		FileStream fs = new FileStream(customPath, FileMode.Create);
+		using FileStream fs = new FileStream(customPath, FileMode.Create);
 		byte[] bytes = texture.EncodeToPNG();
 		BinaryWriter bw = new BinaryWriter(fs);
 		bw.Write(bytes);

@@ -31,7 +31,7 @@ public class TranslationManager : MonoBehaviour, IDisposable
 
     public void Reinit()
     {
-        Translator.Init();
+        language = Translator.Init();
     }
 
     public XmlParsor.NodeData[] GetNodeTranslationData(string _Category)

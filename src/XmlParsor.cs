@@ -152,9 +152,9 @@ public class XmlParsor
             NodeData[i].nodeName = SubNode.Name;
 
             NodeData[i].innerText = RemoveUselessCharacter(SubNode.InnerText);
-            NodeData[i].attributes = new AttributeData[SubNode.Attributes.Count];
+            NodeData[i].attributes = new AttributeData[SubNode.Attributes?.Count ?? 0];
 
-            for (int j = 0; j < SubNode.Attributes.Count; j++)
+            for (int j = 0; j < NodeData[i].attributes.Length; j++)
             {
                 Attribute = SubNode.Attributes[j];
                 NodeData[i].attributes[j].attributeName = Attribute.Name;

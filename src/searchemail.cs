@@ -15,7 +15,7 @@ public class searchemail : MonoBehaviour
 		// Read the file and display it line by line.
 		string line;
 		List<string> gmails = new List<string> ();
-		StreamReader file = new StreamReader (@"d:\email gmail.txt");     
+		using StreamReader file = new StreamReader (@"d:\email gmail.txt");     
 		while((line = file.ReadLine()) != null)
 		{
 			Debug.Log(line);
@@ -27,7 +27,7 @@ public class searchemail : MonoBehaviour
 			}
 			counter++;
 		}
-		StreamWriter writer = new StreamWriter (@"d:\email gmail 2.txt");     
+		using StreamWriter writer = new StreamWriter (@"d:\email gmail 2.txt");     
 
 	
 			foreach (string g in gmails) {

@@ -116,6 +116,8 @@ namespace UnityEngine
         }
 
         public static RenderTexture GetTemporary(int width, int height) => new RenderTexture(width, height, 0);
+
+        public static void ReleaseTemporary(RenderTexture temp) => Destroy(temp);
     }
 
     public static class Graphics

@@ -147,7 +147,7 @@ public class ToolsTests : IDisposable
     private const string English =
         "<Root><Menu><TranslatedContent Key=\"Play\">Play</TranslatedContent>\n" +
         "<TranslatedContent Key=\"Best\">\n   Best &amp;lt;score&amp;gt; \n</TranslatedContent></Menu>\n" +
-        "<Shop><TranslatedContent Key=\"Play\">Swim</TranslatedContent></Shop></Root>";
+        "<Shop><!-- names in the shop --><TranslatedContent Key=\"Play\">Swim</TranslatedContent></Shop></Root>";
 
     [Fact]
     public void Translation_looks_up_by_key_and_category_and_falls_back_to_English()
@@ -164,19 +164,26 @@ public class ToolsTests : IDisposable
         Assert.Equal("Best <score>", translation.GetTranslation("Best"));
         Assert.Equal("Swim", translation.GetTranslation("Shop", "Play"));
         Assert.Equal("InnerText not found", translation.GetTranslation("Quit"));
-        XmlParsor.NodeData node = translation.GetNodeTranslationData("Shop").Single();
+        XmlParsor.NodeData[] nodes = translation.GetNodeTranslationData("Shop");
+        Assert.Equal(("#comment", 0), (nodes[0].nodeName, nodes[0].attributes.Length));
+        XmlParsor.NodeData node = nodes[1];
         Assert.Equal(("TranslatedContent", "Swim"), (node.nodeName, node.innerText));
         Assert.Equal(("Key", "Play"), (node.attributes[0].attributeName, node.attributes[0].attributeValue));
     }
 
     [Fact]
-    public void TranslationManager_Parse_replaces_key_and_category_tokens()
+    public void TranslationManager_Parse_replaces_key_and_category_tokens_and_Reinit_takes_the_saved_language()
     {
         Start();
-        Assets(("Translations/English.xml", English));
-        new GameObject("Translations").AddComponent<TranslationManager>();
+        Assets(("Translations/English.xml", English),
+            ("Translations/French.xml", "<Root><Menu><TranslatedContent Key=\"Play\">Jouer</TranslatedContent></Menu></Root>"));
+        var manager = new GameObject("Translations").AddComponent<TranslationManager>();
 
         Assert.Equal("Play or Swim!", TranslationManager.Parse("##Play## or ##Shop:Play##!"));
+
+        PlayerPrefs.SetInt("Language", (int)SystemLanguage.French);
+        manager.Reinit();
+        Assert.Equal(SystemLanguage.French, TranslationManager.GetLanguage());
     }
 
     [Fact]
