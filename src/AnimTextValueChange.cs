@@ -62,8 +62,8 @@ public class AnimTextValueChange : MonoBehaviour
     {
         _valueBeforeChange = _buffer > 0 ? _targetValue : valueText.text.ParseSpaceString();
         _buffer = val;
-        // Abs keeps the target non-negative: with 3 shown, Remove(5) animates toward 2.
-        _targetValue = Mathf.Abs(_valueBeforeChange - _buffer);
+        // The target stops at zero: with 3 shown, Remove(5) animates toward 0.
+        _targetValue = Mathf.Max(0, _valueBeforeChange - _buffer);
         _timeToLerp = 0;
     }
 }

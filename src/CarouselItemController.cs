@@ -49,7 +49,7 @@ public class CarouselItemController : MonoBehaviour, IPointerClickHandler {
         if (carouselScript.Building == false) {
             if ((carouselScript.InTranslation == false) && (carouselScript.IsScrolling == false)) {
                 UpdateAiming (dif);
-            } else {
+            } else if (_selected) {
                 _selected = false;
                 if (unselectedEvent != null) {
                     unselectedEvent (this);

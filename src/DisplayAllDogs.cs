@@ -33,6 +33,7 @@ public class DisplayAllDogs : MonoBehaviour
     public void CreatDog()
     {
         int d = 0;
+        DestroyAll();
         dogsList.Clear();
         // Rows advance by offsetY and columns by offsetX, eight dogs per row; for example, 20 dogs
         // fill rows 0, 1 and 2 with 8, 8 and 4.

@@ -31,7 +31,7 @@ public class MultiItems : MonoBehaviour
 
 	public void Setup(params object[] parametters)
 	{
-		if(itemList == null && itemList.Count == 0)
+		if(itemList == null || itemList.Count == 0)
 		{
 			throw new System.Exception ("List not correctly initialized.");
 		}

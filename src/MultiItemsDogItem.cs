@@ -64,16 +64,16 @@ public class MultiItemsDogItem : MultiItemsChild
         hurt.gameObject.SetActive(true);
         if (scrollSnap)
         {
-            // The placeholder stays only for a dog that is neither buyed nor visible, that is,
-            // hidden and not owned.
+            // The placeholder stays for an item with no dog, and for a dog that is neither buyed
+            // nor visible, that is, hidden and not owned.
             string infoText = "** ???? **";
-            if (_dogItem.buyed)
+            if (_dogItem != null && _dogItem.buyed)
             {
                 infoText = _dogItem.name;
             }
 
             else
-            if (!_dogItem.hidden)
+            if (_dogItem != null && !_dogItem.hidden)
             {
                 infoText = _dogItem.name;
             }

@@ -25,6 +25,12 @@ public class PauseMenu : MonoBehaviour
 	
 	}
 
+	void OnDestroy()
+	{
+		GameManager.OnRestart -= OnRestart;
+		GameManager.OnStop -= OnStop;
+	}
+
 	/// <summary>
 	/// The bool parameter matches the OnRestart event signature and is not used here.
 	/// </summary>

@@ -20,6 +20,11 @@ public class Tentacle : MonoBehaviour
         GameManager.OnStop += Hide;
     }
 
+    private void OnDestroy()
+    {
+        GameManager.OnStop -= Hide;
+    }
+
     private void OnEnable()
     {
         Invoke("Hide", ttl);

@@ -38,6 +38,7 @@ public class TimerUI : MonoBehaviour
 
     public void Init(float targetTime, bool runInPause = false, bool autoReset = false)
     {
+        StopAllCoroutines();
         Reset();
         this.targetTime = targetTime;
         this.autoRestart = autoReset;
@@ -129,8 +130,9 @@ public class TimerUI : MonoBehaviour
                 OnElapsed();
             }
 
-            // An auto-restart here re-arms the scaled FixedUpdate path, not this coroutine.
-            _isActive = autoRestart;
+            // An auto-restart here starts this coroutine again.
+            if (autoRestart)
+                StartCoroutine(TimerUnscaledDeltaTime());
         }
         else if(_elapsedTime < targetTime)
         {

@@ -141,10 +141,9 @@ public class UiPartsTests
         Assert.Equal(-2, scroll.content.localPosition.x, 3);
     }
 
-    [Fact]
-    public void HorizontalScrollSnap_snaps_a_drag_to_the_nearest_dog_and_tells_it()
+    /// <summary>A gallery of dog items, 360 wide each, under a scroll snap; one item is set up with each parameter.</summary>
+    private static HorizontalScrollSnap Gallery(params object[] parameters)
     {
-        Start();
         MultiItems items = List(out MultiItemsDogItem dog);
         var content = (RectTransform)dog.transform.parent;
         content.gameObject.AddComponent<HorizontalLayoutGroup>();
@@ -163,8 +162,17 @@ public class UiPartsTests
         snap.infoSelected = Ui("Info").AddComponent<Text>();
         snap.multiItems = items;
         dog.scrollSnap = snap;
-        items.GenerateAndSetup(new List<DogItem> { new DogItem { name = "Rex" }, new DogItem { name = "Max" }, new DogItem { name = "Bob" } });
+        items.GenerateAndSetup(parameters);
         Host.Frame();
+        return snap;
+    }
+
+    [Fact]
+    public void HorizontalScrollSnap_snaps_a_drag_to_the_nearest_dog_and_tells_it()
+    {
+        Start();
+        HorizontalScrollSnap snap = Gallery(new DogItem { name = "Rex" }, new DogItem { name = "Max" }, new DogItem { name = "Bob" });
+        RectTransform content = snap.GetComponent<ScrollRect>().content;
 
         var drag = new PointerEventData();
         snap.OnBeginDrag(drag);
@@ -176,9 +184,19 @@ public class UiPartsTests
 
         Assert.Equal(-360, content.localPosition.x, 3);
         Assert.Equal("Max", snap.infoSelected.text);
-        var max = (MultiItemsDogItem)items.itemList[1];
+        var max = (MultiItemsDogItem)snap.multiItems.itemList[1];
         Assert.True(max.hurt.gameObject.activeSelf);
         Assert.False(max.head.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void HorizontalScrollSnap_holds_a_single_item_and_tells_one_with_no_dog_as_unknown()
+    {
+        Start();
+        HorizontalScrollSnap snap = Gallery("none");
+        snap.Select(0);
+        Assert.Equal(0, snap.GetComponent<ScrollRect>().content.localPosition.x);
+        Assert.Equal("** ???? **", snap.infoSelected.text);
     }
 
     [Fact]

@@ -42,11 +42,11 @@ namespace UnityEngine.UI.Extensions {
 
                 if(_screens > 0) {
                     for(var i = 0; i < _screens; i++) {
-                        _scroll_rect.horizontalNormalizedPosition = (float)i / (float)(_screens - 1);
+                        _scroll_rect.horizontalNormalizedPosition = (float)i / (float)Mathf.Max(_screens - 1, 1);
                         _positions.Add(_screensContainer.localPosition);
                     }
                 }
-                _scroll_rect.horizontalNormalizedPosition = (float)(_startingScreen - 1) / (float)(_screens - 1);
+                _scroll_rect.horizontalNormalizedPosition = (float)(_startingScreen - 1) / (float)Mathf.Max(_screens - 1, 1);
                 _containerSize = (int)_screensContainer.gameObject.GetComponent<RectTransform>().offsetMax.x;
             }
         }
@@ -78,6 +78,10 @@ namespace UnityEngine.UI.Extensions {
                 this.Start();
             }
             _screensContainer.localPosition = _positions[_lastSelectedChild];
+            if(_previousSelectedChild >= 0 && _previousSelectedChild != _lastSelectedChild) {
+                multiItems.itemList[_previousSelectedChild].OnUnSelected();
+            }
+            _previousSelectedChild = _lastSelectedChild;
             multiItems.itemList[_lastSelectedChild].OnSelected();
         }
 
