@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The eight bosses fought in the player's scene (issue 5, one test per job).</summary>
+/// <summary>The eight bosses fought in the player's scene.</summary>
 public class BossTests
 {
     private const float A = -Scene.LaneWidth, C = Scene.LaneWidth;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-/// <summary>The small components outside the game's scene (issue 7, items 8 and 12).</summary>
+/// <summary>The small components outside the game's scene.</summary>
 public class ComponentsTests
 {
     private static void Start()

@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The services in the running game (issue 6): achievements, cloud save, leaderboard, ads, store.</summary>
+/// <summary>The services in the running game: achievements, cloud save, leaderboard, ads, store.</summary>
 public class ServiceTests
 {
     /// <summary>Starts a run, taps now and then, and leaves the dog to sink until the game over panel shows.</summary>

@@ -7,7 +7,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The tools and data calls outside the game's scene (issue 7, items 1 to 5).</summary>
+/// <summary>The tools and data calls outside the game's scene.</summary>
 public class ToolsTests : IDisposable
 {
     private readonly string resources = Resources.Folder;

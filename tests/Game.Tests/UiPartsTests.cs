@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using Xunit;
 
-/// <summary>The UI parts outside the game's scene (issue 7, items 6 to 11).</summary>
+/// <summary>The UI parts outside the game's scene.</summary>
 public class UiPartsTests
 {
     private static void Start()
