@@ -13,7 +13,7 @@ public class ContinueGame : MonoBehaviour
 	/// <summary>
 	/// Holds the seconds remaining, counting down from totalSecond.
 	/// </summary>
-	private int _elapsedTime = 0;
+	private int _secondsLeft = 0;
 	public int totalSecond = 5;
 	public TimerUI timer;
 	public Text timerText;
@@ -31,7 +31,7 @@ public class ContinueGame : MonoBehaviour
 		cost.text = gameManager.continueCost.ToString ();
 		buyBtn.interactable = (gameManager.Diamonds >= gameManager.continueCost);
 		timerText.text = totalSecond.ToString ();
-		_elapsedTime = totalSecond;
+		_secondsLeft = totalSecond;
 		timer.Init (totalSecond, false, false);
 		timer.Launch ();
 	}
@@ -45,8 +45,8 @@ public class ContinueGame : MonoBehaviour
 
 	void OnTick()
 	{
-		_elapsedTime--;
-		timerText.text = _elapsedTime.ToString ();
+		_secondsLeft--;
+		timerText.text = _secondsLeft.ToString ();
 	}
 
 	void OnElapsed()

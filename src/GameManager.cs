@@ -648,8 +648,8 @@ public class GameManager : MonoBehaviour
             PlayerPrefs.Save();
             int xWatermark = 0;
             int yWatermark = 0;
-            Texture2D watermark = TextureCombiner.AddWatermark(_lastScreenshot, Resize(waterMark, waterMark.width / 2, waterMark.height / 2), xWatermark, yWatermark);
-            TextureCombiner.SaveScreenShoot(watermark, iterator.ToString(), string.Empty);
+            Texture2D watermarked = TextureCombiner.AddWatermark(_lastScreenshot, Resize(waterMark, waterMark.width / 2, waterMark.height / 2), xWatermark, yWatermark);
+            TextureCombiner.SaveScreenShoot(watermarked, iterator.ToString(), string.Empty);
             _savedScreenshot = _lastScreenshot;
         }
         else
@@ -681,8 +681,8 @@ public class GameManager : MonoBehaviour
             PlayerPrefs.Save();
             int xWatermark = 0;
             int yWatermark = 0;
-            Texture2D watermark = TextureCombiner.AddWatermark(_lastScreenshot, Resize(waterMark, waterMark.width / 2, waterMark.height / 2), xWatermark, yWatermark);
-            TextureCombiner.SaveScreenShoot(watermark, iterator.ToString(), string.Empty);
+            Texture2D watermarked = TextureCombiner.AddWatermark(_lastScreenshot, Resize(waterMark, waterMark.width / 2, waterMark.height / 2), xWatermark, yWatermark);
+            TextureCombiner.SaveScreenShoot(watermarked, iterator.ToString(), string.Empty);
             _savedScreenshot = _lastScreenshot;
         }
         else

@@ -29,13 +29,13 @@ public class LayoutElementDisplayer : MonoBehaviour {
 			switch(resize)
 			{
 			case Resize.Horizontal:
-				StartCoroutine (SetHorizontalSive ());
+				StartCoroutine (SetHorizontalSize ());
 				break;
 			case Resize.Vertical:
 				StartCoroutine (SetVerticalSize ());
 				break;
 			case Resize.Both:
-				StartCoroutine (SetHorizontalSive ());
+				StartCoroutine (SetHorizontalSize ());
 				StartCoroutine (SetVerticalSize ());
 				break;
 			}
@@ -56,16 +56,16 @@ public class LayoutElementDisplayer : MonoBehaviour {
 		{
 			childs.Add (objectToResize.transform.GetChild (i).GetComponent<RectTransform> ());
 		}
-		float heigth = 0;
+		float height = 0;
 		for(int i=0;i<childs.Count;i++)
 		{
 			if(childs[i].gameObject.activeInHierarchy)
-				heigth +=  childs [i].sizeDelta.y + (vLayout!=null?vLayout.spacing:0);
+				height +=  childs [i].sizeDelta.y + (vLayout!=null?vLayout.spacing:0);
 		}
-		objectToResize.SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical,heigth);
+		objectToResize.SetSizeWithCurrentAnchors (RectTransform.Axis.Vertical,height);
 	}
 
-	IEnumerator SetHorizontalSive()
+	IEnumerator SetHorizontalSize()
 	{
 		yield return new WaitForEndOfFrame();
 		HorizontalLayoutGroup hLayout = objectToResize.GetComponent<HorizontalLayoutGroup> ();

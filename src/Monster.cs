@@ -26,10 +26,10 @@ public class Monster : MonoBehaviour
         audio = GetComponent<AudioSource>();
         currentHealth = maxHealth;
         anim.SetFloat("Health", currentHealth);
-        GameObject p = GameObject.FindGameObjectWithTag("Player");
-        if(p != null)
+        GameObject player = GameObject.FindGameObjectWithTag("Player");
+        if(player != null)
         {
-            dog = p.GetComponent<Dog>();
+            dog = player.GetComponent<Dog>();
         }
     }
 

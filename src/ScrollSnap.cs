@@ -27,9 +27,9 @@ public class ScrollSnap : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		Vector3 viewly = Camera.main.WorldToViewportPoint(snapPoint.position);
-		Vector3 viewlyTo = Camera.main.WorldToViewportPoint(transform.position);
-		float dist = Vector2.Distance(viewly, viewlyTo);
+		Vector3 snapViewportPoint = Camera.main.WorldToViewportPoint(snapPoint.position);
+		Vector3 itemViewportPoint = Camera.main.WorldToViewportPoint(transform.position);
+		float dist = Vector2.Distance(snapViewportPoint, itemViewportPoint);
 		if (Mathf.Abs(scrollRect.velocity.x) < snapVelocity && dist < snapDistance && !Input.GetMouseButton(0))
 		{
 			if (!_snapped)

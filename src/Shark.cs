@@ -94,8 +94,8 @@ public class Shark : Monster
             }
            
             Vector3 direction = dog.transform.position - transform.position;
-            float a = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
-            transform.eulerAngles = new Vector3(0, 0, a - 90);
+            float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
+            transform.eulerAngles = new Vector3(0, 0, angle - 90);
         }
     }
 

@@ -802,8 +802,8 @@ public class Spawner : MonoBehaviour
 
     int ChoosePowerUp()
     {
-        int b = UnityEngine.Random.Range(1, 101);
-        if (b <= powerUpRateLoot)
+        int roll = UnityEngine.Random.Range(1, 101);
+        if (roll <= powerUpRateLoot)
         {
             return UnityEngine.Random.Range(4, 6);
         }

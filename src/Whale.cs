@@ -63,10 +63,10 @@ public class Whale : Monster
         Vector3 startPosition = transform.position;
         Vector3 endPosition = new Vector3(transform.position.x, transform.position.y + forwardStep, 0);
 
-        float _timeStartedLerping = Time.time;
+        float timeStartedLerping = Time.time;
         while (forwarding)
         {
-            float timeSinceStarted = Time.time - _timeStartedLerping;
+            float timeSinceStarted = Time.time - timeStartedLerping;
             float percentageComplete = timeSinceStarted / timeToForward;
 
             transform.position = Vector3.Lerp(startPosition, endPosition, percentageComplete);
@@ -96,10 +96,10 @@ public class Whale : Monster
         Vector3 startPosition = transform.position;
         Vector3 endPosition = new Vector3(transform.position.x, transform.position.y - backwardStep, 0);
 
-        float _timeStartedLerping = Time.time;
+        float timeStartedLerping = Time.time;
         while (backwarding)
         {
-            float timeSinceStarted = Time.time - _timeStartedLerping;
+            float timeSinceStarted = Time.time - timeStartedLerping;
             float percentageComplete = timeSinceStarted / timeToBackward;
 
             transform.position = Vector3.Lerp(startPosition, endPosition, percentageComplete);
@@ -122,10 +122,10 @@ public class Whale : Monster
         Vector3 startPosition = transform.position;
         Vector3 endPosition = new Vector3(transform.position.x, minHeight, 0);
 
-        float _timeStartedLerping = Time.time;
+        float timeStartedLerping = Time.time;
         while (backwarding)
         {
-            float timeSinceStarted = Time.time - _timeStartedLerping;
+            float timeSinceStarted = Time.time - timeStartedLerping;
             float percentageComplete = timeSinceStarted / timeToBackward;
 
             transform.position = Vector3.Lerp(startPosition, endPosition, percentageComplete);

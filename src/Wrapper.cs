@@ -23,9 +23,9 @@ public class Wrapper : ISerializable
 
     public Wrapper(SerializationInfo info, StreamingContext context)
     {
-        string typeof_scriptable = (string)info.GetValue("ScriptableType", typeof(string));
+        string scriptableTypeName = (string)info.GetValue("ScriptableType", typeof(string));
 
-        System.Type t = System.Type.GetType(typeof_scriptable);
+        System.Type t = System.Type.GetType(scriptableTypeName);
         // If the recorded type cannot be resolved, scriptable stays null and no error is raised.
         if (t == null) return;
 
