@@ -73,7 +73,7 @@ public class AchievementItem : BaseC {
 
 		Debug.Log("On condition completed");
 
-		var achi = (GooglePlayGames.BasicApi.Achievement)AchievementBase.instance.GetAchievement(unicID);
+		var achi = AchievementBase.instance.GetAchievement(unicID);
 
 		UpdateAchievement(achi, 1, tryGiveReward);
 	}

@@ -26,8 +26,6 @@ public class BossPatterns : MultiItemSO
     internal BossPattern GetPattern(Difficulty difficulty)
     {
         var patterns = list.FindAll(p => p.difficulty == difficulty);
-        var pattern = patterns[UnityEngine.Random.Range(0, patterns.Count)];
-
-        return pattern;
+        return patterns[UnityEngine.Random.Range(0, patterns.Count)];
     }
 }

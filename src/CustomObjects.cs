@@ -22,20 +22,17 @@ public class BaseC  {
 
 	public T GetObject<T>(string fieldName) where T : UnityEngine.Object
 	{
-		T obj = Resources.Load<T>(this.GetType().Name + "/" + this.name + "/" + fieldName);
-		return obj;
+		return Resources.Load<T>(this.GetType().Name + "/" + this.name + "/" + fieldName);
 	}
 
 	public T GetObject<T>(string typeName,string fieldName) where T : UnityEngine.Object
 	{
-		T obj = Resources.Load<T>(typeName + "/" + this.name + "/" + fieldName);
-		return obj;
+		return Resources.Load<T>(typeName + "/" + this.name + "/" + fieldName);
 	}
 
 	public T GetObject<T>(string typeName,string specName,string fieldName) where T : UnityEngine.Object
 	{
-		T obj = Resources.Load<T>(typeName + "/" + specName + "/" + fieldName);
-		return obj;
+		return Resources.Load<T>(typeName + "/" + specName + "/" + fieldName);
 	}
 
 	public T GetPathObject<T>() where T : UnityEngine.Object
@@ -45,8 +42,7 @@ public class BaseC  {
 
 	public T GetPathObject<T>(string customPath) where T : UnityEngine.Object
 	{
-		T obj = Resources.Load<T>(customPath);
-		return obj;
+		return Resources.Load<T>(customPath);
 	}
 
 	public virtual BaseC Clone()

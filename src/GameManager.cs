@@ -701,7 +701,7 @@ public class GameManager : MonoBehaviour
         RenderTexture.active = rt;
         Graphics.Blit(source, rt);
         Texture2D nTex = new Texture2D(newWidth, newHeight);
-        nTex.ReadPixels(new Rect(0, 0, (float)newWidth, (float)newHeight), 0, 0);
+        nTex.ReadPixels(new Rect(0, 0, newWidth, newHeight), 0, 0);
         nTex.Apply();
         RenderTexture.active = null;
         RenderTexture.ReleaseTemporary(rt);

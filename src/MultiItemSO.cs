@@ -12,10 +12,7 @@ public abstract class MultiItemSO : BaseSO
 
     protected string GetPlateform()
     {
-        var platform = string.Empty;
-        platform = "ANDROID";
-
-        return platform;
+        return "ANDROID";
     }
 
     public abstract void Add(BaseC item);
@@ -48,19 +45,17 @@ public abstract class MultiItemSO : BaseSO
 
     public T GetDefault<T>(List<T> list) where T : BaseC
     {
-        var item = list.Find(w => w.isDefault);
-        return item;
+        return list.Find(w => w.isDefault);
     }
 
     public List<T> GetDefaults<T>(List<T> list) where T : BaseC
     {
-        var defaults = list.FindAll(w => w.isDefault);
-        return defaults;
+        return list.FindAll(w => w.isDefault);
     }
 
     public GameObject GetGameObjectFromId<T>(List<T> list, int id) where T : BaseC
     {
-        var item = list.SingleOrDefault(w => w.id == id) as BaseC;
+        var item = list.SingleOrDefault(w => w.id == id);
         return Resources.Load<GameObject>(item.path);
     }
 

@@ -29,9 +29,7 @@ public class ObjectSerializer
             BinaryFormatter binForm = new BinaryFormatter();
             memStream.Write(arrBytes, 0, arrBytes.Length);
             memStream.Seek(0, SeekOrigin.Begin);
-            System.Object obj = (System.Object)binForm.Deserialize(memStream);
-
-            return obj;
+            return binForm.Deserialize(memStream);
         }
     }
 

@@ -86,7 +86,7 @@ public class TapChest : MonoBehaviour
 			// Example: 3 chests with GoldPerChest 10 plus 7 taps gives 37.
 			var total= ( _chestCount * GameManager.GoldPerChest)+ _tapCount;
 			totalGold.text = "Total = " + total;
-			totalParticle.Emit ((_chestCount * GameManager.GoldPerChest) + _tapCount);
+			totalParticle.Emit (total);
 			anim.SetTrigger ("Explode");
 			Input.multiTouchEnabled = true;
 		}

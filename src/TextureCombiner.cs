@@ -14,7 +14,7 @@ public class TextureCombiner : MonoBehaviour
 				if (i >= startX && j >= startY && i < startX + watermark.width && j < startY + watermark.height) {
 					Color backgroundPixelColor = background.GetPixel (i, j);
 					Color watermarkPixelColor = watermark.GetPixel (i - startX, j - startY);
-					Color finalColor = Color.Lerp (backgroundPixelColor, watermarkPixelColor, watermarkPixelColor.a / 1.0f);
+					Color finalColor = Color.Lerp (backgroundPixelColor, watermarkPixelColor, watermarkPixelColor.a);
 					t2d.SetPixel (i, j, finalColor);
 				} else {
 					t2d.SetPixel (i, j, background.GetPixel (i, j));

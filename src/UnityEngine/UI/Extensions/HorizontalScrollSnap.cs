@@ -42,11 +42,11 @@ namespace UnityEngine.UI.Extensions {
 
                 if(_screens > 0) {
                     for(var i = 0; i < _screens; i++) {
-                        _scroll_rect.horizontalNormalizedPosition = (float)i / (float)Mathf.Max(_screens - 1, 1);
+                        _scroll_rect.horizontalNormalizedPosition = (float)i / Mathf.Max(_screens - 1, 1);
                         _positions.Add(_screensContainer.localPosition);
                     }
                 }
-                _scroll_rect.horizontalNormalizedPosition = (float)(_startingScreen - 1) / (float)Mathf.Max(_screens - 1, 1);
+                _scroll_rect.horizontalNormalizedPosition = (float)(_startingScreen - 1) / Mathf.Max(_screens - 1, 1);
                 _containerSize = (int)_screensContainer.gameObject.GetComponent<RectTransform>().offsetMax.x;
             }
         }
@@ -86,7 +86,7 @@ namespace UnityEngine.UI.Extensions {
         }
 
         private void RaiseEventSelected() {
-            var finalPosition = this.FindClosestFrom(_screensContainer.localPosition, _positions);
+            this.FindClosestFrom(_screensContainer.localPosition, _positions);
             if(_previousSelectedChild != _lastSelectedChild) {
                 if(_previousSelectedChild >= 0) {
                     multiItems.itemList[_previousSelectedChild].OnUnSelected();
