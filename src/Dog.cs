@@ -498,7 +498,7 @@ public class Dog : MonoBehaviour
     {
         if (!isMoving)
         { 
-            //Left 
+            //Centre
             if (direction == 0)
             {
                 if (currentCorridor == corridorC || currentCorridor == corridorA)

@@ -49,7 +49,7 @@ public class Eagle : Monster {
         {
             _curTime += Time.deltaTime / _timeToMove;
 
-            transform.position = Vector3.Lerp(new Vector3(corridors[_indexFeedback].transform.position.x, transform.position.y), new Vector3(corridors[1].transform.position.x, transform.position.y), _curTime);
+            transform.position = Vector3.Lerp(new Vector3(corridors[_indexFeedback].position.x, transform.position.y), new Vector3(corridors[1].position.x, transform.position.y), _curTime);
 
             if (_curTime >= 1 || _indexFeedback == 1)
             {

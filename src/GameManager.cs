@@ -751,7 +751,7 @@ public class GameManager : MonoBehaviour
 
         newDogBtn.gameObject.SetActive(diamonds >= boxCost);
         if (BKAdsManager.IsAvailable())
-            viewAdsBtn.gameObject.SetActive(restartCount % 2 == 0 ? false : true);
+            viewAdsBtn.gameObject.SetActive(restartCount % 2 != 0);
     }
 
     private bool rateLater = false;

@@ -61,7 +61,7 @@ public class Obstacle : MonoBehaviour
 			if (other.gameObject.tag == "Player") {
 				// Only barrels stun the dog; other obstacles that hit the player are just
 				// destroyed.
-				if(this is Barrel==true){
+				if(this is Barrel){
 					Dog.instance.Stunt ();
 					GameManager.TotalBrokenBox = 1;
 				}
@@ -78,9 +78,9 @@ public class Obstacle : MonoBehaviour
 		if (particle) {
 			Instantiate (particle, transform.position, Quaternion.identity);
 		}
-		if (this is Barrel == true) {
+		if (this is Barrel) {
 			SoundManager.instance.Play (SoundManager.FXSound.Break, SoundManager.AudioGroup.FXB, false, false);
-		} else if(this is Mine==true){
+		} else if(this is Mine){
 			SoundManager.instance.Play (SoundManager.FXSound.Explosion, SoundManager.AudioGroup.FXB, false, false);
 		}
 		gameObject.SetActive (false);

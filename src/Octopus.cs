@@ -32,7 +32,7 @@ public class Octopus : Monster
 
     private IEnumerator ShowTentacles()
     {
-        var dogPosition = new Vector3(dog.currentCorridor.transform.position.x, dog.transform.position.y);
+        var dogPosition = new Vector3(dog.currentCorridor.position.x, dog.transform.position.y);
         feedback.transform.position = dogPosition;
         /// Check if feedback head is colliding
         if (!feedback.bounds.Intersects(head.bounds))

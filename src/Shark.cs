@@ -114,7 +114,7 @@ public class Shark : Monster
 
     protected override void Attack()
     {
-        Move(dog.currentCorridor.transform);
+        Move(dog.currentCorridor);
     }
 
     public override void OnCollisionEnter2D(Collision2D other)

@@ -113,7 +113,7 @@ public class SoundManager : MonoBehaviour
         audioGroups[(int)group].loop = loop;
         if (stopAndPlay)
             audioGroups[(int)group].Stop();
-        if ((int)group == 0)//Music
+        if (group == AudioGroup.Music)
         {
             audioGroups[(int)group].clip = clip;
             audioGroups[(int)group].Play();
@@ -201,9 +201,9 @@ public class SoundManager : MonoBehaviour
             case AudioGroup.UI:
             case AudioGroup.FXA:
             case AudioGroup.FXB:
-                audioGroups[1].mute = mute;
-                audioGroups[2].mute = mute;
-                audioGroups[3].mute = mute;
+                audioGroups[(int)AudioGroup.UI].mute = mute;
+                audioGroups[(int)AudioGroup.FXA].mute = mute;
+                audioGroups[(int)AudioGroup.FXB].mute = mute;
                 break;
         }
     }
@@ -255,11 +255,11 @@ public class SoundManager : MonoBehaviour
 
         if (nextPlayingMusic == null)
         {
-            audioGroups[0].Stop();
+            audioGroups[(int)AudioGroup.Music].Stop();
             return;
         }
 
-        audioGroups[0].loop = loop;
+        audioGroups[(int)AudioGroup.Music].loop = loop;
 
         if (currentPlayingMusic == null || currentPlayingMusic.clip.name != nextPlayingMusic.clip.name)
         {
@@ -273,11 +273,11 @@ public class SoundManager : MonoBehaviour
 
         if (nextPlayingMusic == null)
         {
-            audioGroups[0].Stop();
+            audioGroups[(int)AudioGroup.Music].Stop();
             return;
         }
 
-        audioGroups[0].loop = loop;
+        audioGroups[(int)AudioGroup.Music].loop = loop;
 
         if (currentPlayingMusic == null || currentPlayingMusic.clip.name != nextPlayingMusic.clip.name)
         {
@@ -287,9 +287,9 @@ public class SoundManager : MonoBehaviour
 
     public void SwitchMusicAtTransition()
     {
-        audioGroups[0].Stop();
+        audioGroups[(int)AudioGroup.Music].Stop();
         if (nextPlayingMusic != null)
-            Play(nextPlayingMusic.track, AudioGroup.Music, audioGroups[0].loop, true);
+            Play(nextPlayingMusic.track, AudioGroup.Music, audioGroups[(int)AudioGroup.Music].loop, true);
     }
 
     public static void PlayUI(UISounds track, bool loop = false, bool stopAndPlay = false)

@@ -139,7 +139,7 @@ public class Spawner : MonoBehaviour
             {
                 _bossDifficulty = Difficulty.Normal;
                 GameManager.SetMinusBtn(true);
-                GameManager.SetPlusBtn((int)GameManager.UnlockedMode <= 1 ? false : true);
+                GameManager.SetPlusBtn((int)GameManager.UnlockedMode > 1);
             }
             else if (_bossDifficulty == Difficulty.Normal && (int)GameManager.UnlockedMode > 1)
             {
@@ -542,7 +542,7 @@ public class Spawner : MonoBehaviour
 
                     mirror = UnityEngine.Random.Range(0, 2);
 
-                    if ((currentMonster == null || !currentMonster.gameObject.activeInHierarchy))
+                    if (currentMonster == null || !currentMonster.gameObject.activeInHierarchy)
                     {
 
                         if (_bossDied)

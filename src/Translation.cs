@@ -12,26 +12,26 @@ public class Translation
 
     public SystemLanguage Init()
     {
-        SystemLanguage _language = SystemLanguage.English;
+        SystemLanguage language = SystemLanguage.English;
 
         if (PlayerPrefs.HasKey("Language"))
         {
-            _language = (SystemLanguage)PlayerPrefs.GetInt("Language");
+            language = (SystemLanguage)PlayerPrefs.GetInt("Language");
         }
         else
         {
-            _language = Application.systemLanguage;
+            language = Application.systemLanguage;
         }
 
         // For example, French loads the resource Translations/French.
-        string fileName = "Translations/" + _language.ToString();
+        string fileName = "Translations/" + language.ToString();
 
         if (!_xmlParsor.LoadFile(fileName))
         {
             _xmlParsor.LoadFile("Translations/English");
-            _language = SystemLanguage.English;
+            language = SystemLanguage.English;
         }
-        return _language;
+        return language;
 
     }
 

@@ -26,7 +26,7 @@ public class WaterForceGo : MonoBehaviour {
 		switch (type) {
 		case WaterForce.Type.Up:
 			areaForce.forceAngle  = 90;
-			child.transform.eulerAngles = new Vector3 (0, 0, 180);
+			child.eulerAngles = new Vector3 (0, 0, 180);
 			// Static currents keep whatever magnitude the effector already has.
 			if (moving) {
 				areaForce.forceMagnitude = magnitudeUp;
@@ -34,7 +34,7 @@ public class WaterForceGo : MonoBehaviour {
 			break;
 		case WaterForce.Type.Down:
 			areaForce.forceAngle = 270;
-			child.transform.eulerAngles = new Vector3 (0, 0, 0);
+			child.eulerAngles = new Vector3 (0, 0, 0);
 			if (moving) {
 				areaForce.forceMagnitude = magnitudeDown;
 			}

@@ -46,7 +46,7 @@ namespace BKWatcher
         /// <param name="watcherStringType"> Class Name (type) : "BKWatcher.AchievementUniqueWatcher" = Watcher Type </param>
         public static Watcher GetWatcher(Action onConditionComplete, string watcherStringType, string[] attributes)
         {
-            Watcher _watcher = null;
+            Watcher watcher = null;
 
             // A null callback yields null without creating anything.
             if (onConditionComplete != null)
@@ -59,17 +59,17 @@ namespace BKWatcher
                     Type type = Type.GetType(watcherStringType);
                     // Concrete watchers must expose a constructor taking (string[], Action) in
                     // this order.
-                    _watcher = (Watcher)Activator.CreateInstance(type, attributes, onConditionComplete);
+                    watcher = (Watcher)Activator.CreateInstance(type, attributes, onConditionComplete);
 
                 }
                 catch (Exception e)
                 {
-                    _watcher = null;
+                    watcher = null;
                     Debug.LogError("Can't get watcher : " + e.Message + "\n" + e.StackTrace);
                 }
             }
 
-            return _watcher;
+            return watcher;
         }
 
         #endregion
